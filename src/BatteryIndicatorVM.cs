@@ -396,15 +396,15 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
             }
             else if (State.BatteryState == BatteryState.Discharging)
             {
+                if (animationDispatcherTimer != null)
+                {
+                    // The charging animation is switched off when the device is discharging. A
+                    // state that is neither charging nor discharging changes no timer and
+                    // leaves ChargingVisibility as it was.
+                    animationDispatcherTimer.IsEnabled = false;
+                }
                 if (dispatcherTimer == null || !dispatcherTimer.IsEnabled)
                 {
-                    if (animationDispatcherTimer != null)
-                    {
-                        // The charging animation is switched off when the device is discharging. A
-                        // state that is neither charging nor discharging changes no timer and
-                        // leaves ChargingVisibility as it was.
-                        animationDispatcherTimer.IsEnabled = false;
-                    }
                     charging = (charging / 10) * 10;
                     // While discharging, the reading is refreshed every 15 minutes.
                     StartDispatcherTimer(0, 15, 0);
