@@ -1,0 +1,12 @@
+namespace Contract.BatteryLib
+{
+    /// <summary>
+    /// Whether a battery is being charged.
+    /// </summary>
+    public enum BatteryState
+    {
+        Unknown,
+        Charging,
+        Discharging
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtelin.Synapse3.Common
+{
+    /// <summary>
+    /// The themes of the user interface.
+    /// </summary>
+    public enum SynapseUiTheme
+    {
+        Dark,
+        Light
+    }
+}
