@@ -256,15 +256,23 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
         private void Unloaded(object obj)
         {
             // Unsubscribing matters because ThemeChange is static. Without it, the event would
-            // keep this view model alive and keep reloading it after its view is gone.
+            // keep this view model alive and keep reloading it after its view is gone. The timers
+            // are stopped for the same reason: the dispatcher holds them while they run.
             UtilityFunctions.ThemeChange -= UtilityFunctions_ThemeChange;
+            StopTimers();
         }
 
-        private void Loaded(object obj)
+        private async void Loaded(object obj)
         {
-            // The subscription lives only while the view is loaded. No reading is loaded here, so
-            // the gauge stays blank until a theme change or an outside call to LoadBattery.
+            // The subscription lives only while the view is loaded. The first Loaded loads no
+            // reading, so the gauge stays blank until a theme change or an outside call to
+            // LoadBattery. A Loaded after an Unloaded reloads the reading shown before, which
+            // starts its timers again.
             UtilityFunctions.ThemeChange += UtilityFunctions_ThemeChange;
+            if (State != null)
+            {
+                await LoadBattery();
+            }
         }
 
         private async void UtilityFunctions_ThemeChange(SynapseUiTheme obj)
@@ -336,14 +344,15 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
             {
                 try
                 {
+                    var battery = await new BatteryClient().GetByDeviceHandle(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+
                     // Timer ticks keep their running timers. Every other caller clears both timers
-                    // first, so ProcessBatteryDetails starts a new set that matches the new state.
+                    // once the reading has come, so ProcessBatteryDetails starts a new set that
+                    // matches the new state, and a failed reading leaves the running timers be.
                     if (!isFromTimer)
                     {
                         StopTimers();
                     }
-
-                    var battery = await new BatteryClient().GetByDeviceHandle(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
 
                     ProcessBatteryDetails(battery);
 
@@ -381,11 +390,13 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
 
             if (State.BatteryState == BatteryState.Charging)
             {
-                // A reload from the refresh timer finds that timer still enabled, so no second
-                // pair of timers is started. A reload that did not come from the timer has already
-                // cleared both timers in LoadBattery, so they are recreated here.
-                if (dispatcherTimer == null || !dispatcherTimer.IsEnabled)
+                // A reload from the refresh timer while charging finds the animation still
+                // enabled, so no second pair of timers is started. A reload that did not come from
+                // the timer has already cleared both timers in LoadBattery, and the 15-minute
+                // refresh left by a discharging reading is cleared here, so both are recreated.
+                if (animationDispatcherTimer == null || !animationDispatcherTimer.IsEnabled)
                 {
+                    StopTimers();
                     charging = (charging / 10) * 10;
                     // While charging, the reading is refreshed every 30 seconds. This also catches
                     // a device that stays in charging mode after it is no longer being charged.
@@ -398,10 +409,11 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
             {
                 if (animationDispatcherTimer != null)
                 {
-                    // The charging animation is switched off when the device is discharging. A
-                    // state that is neither charging nor discharging changes no timer and
+                    // The charging animation and its 30-second refresh are switched off when the
+                    // device is discharging, so the 15-minute refresh below starts in their place.
+                    // A state that is neither charging nor discharging changes no timer and
                     // leaves ChargingVisibility as it was.
-                    animationDispatcherTimer.IsEnabled = false;
+                    StopTimers();
                 }
                 if (dispatcherTimer == null || !dispatcherTimer.IsEnabled)
                 {
