@@ -300,8 +300,8 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
             {
                 ChargingVisibility = Visibility.Visible;
                 // The step shown now is hidden before moving on, so only one level canvas is
-                // visible at a time. The "_" prefix matches the case labels in SetCanvasVisibiity.
-                SetCanvasVisibiity("_" + charging, Visibility.Collapsed);
+                // visible at a time. The "_" prefix matches the case labels in SetCanvasVisibility.
+                SetCanvasVisibility("_" + charging, Visibility.Collapsed);
 
                 charging += 10;
 
@@ -313,7 +313,7 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
                     // 60.
                     charging = State.BatteryPercentage / 10 * 10;
                 }
-                SetCanvasVisibiity("_" + charging, Visibility.Visible);
+                SetCanvasVisibility("_" + charging, Visibility.Visible);
             }));
         }
 
@@ -385,7 +385,7 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
             // Every canvas is collapsed first, so a step left visible by the animation or by an
             // earlier reading does not stay on screen next to the new one.
             SetAllCanvasCollapsed();
-            SetCanvasVisibiity("_" + charging, Visibility.Visible);
+            SetCanvasVisibility("_" + charging, Visibility.Visible);
             BatteryPercentage = string.Format(" {0}%", objBattery.BatteryPercentage);
 
             if (State.BatteryState == BatteryState.Charging)
@@ -427,10 +427,10 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
         private void SetAllCanvasCollapsed()
         {
             // Covers the eleven steps from 0 to 100 in tens. These are the only keys
-            // SetCanvasVisibiity handles.
+            // SetCanvasVisibility handles.
             for (uint i = 0; i <= 100; i = i + 10)
             {
-                SetCanvasVisibiity("_" + i, Visibility.Collapsed);
+                SetCanvasVisibility("_" + i, Visibility.Collapsed);
             }
         }
 
@@ -452,7 +452,7 @@ namespace Ixtelin.Synapse3.BatteryIndicatorVM
         /// <summary>
         /// Set Battery Level based on percentage
         /// </summary>
-        private void SetCanvasVisibiity(string batteryPercentage, Visibility visibilityToBeSet)
+        private void SetCanvasVisibility(string batteryPercentage, Visibility visibilityToBeSet)
         {
             // Values that are not a multiple of ten, or that are above 100, match no case and
             // change nothing.
